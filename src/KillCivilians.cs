@@ -1,0 +1,128 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using UnityEngine.Advertisements;
+
+public class KillCivilians : MonoBehaviour
+{
+    //Ragdolls for different civilians
+    public GameObject WomenCivilianRagDoll;
+    public GameObject FatherCivilianRagDoll;
+    public GameObject SalesManRagDoll;
+
+    RCCCarControllerV2 CarController;
+    GameObject temp; //to store temporary ragdoll gameobject
+
+    //Control changing sprites
+    public Sprite SteeringWheel;
+    public Sprite ButtonsTexture;
+    public AudioClip HornSound;
+    public Image ControlImage;
+
+    //Assuring that the control method is changed
+    private bool IsControllChanged;
+
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+    }
+
+    void OnTriggerEnter(Collider other)
+    {
+        // The match is on the exact object name, not a tag.
+        if (other.gameObject.name == "DeadZone")
+        {
+            AdmobAd.Instance().LoadInterstitialAd(false);
+
+            AudioListener.pause = true;
+            Time.timeScale = 0;
+            // The fail panel used here belongs to passenger_stop_manage, not to GameController.
+            passenger_stop_manage.Instace.levelFailedGUI.SetActive(true);
+
+        }
+    }
+
+    //Checking if an object is a civilian and ragdoll it
+    void OnCollisionEnter(Collision other)
+    {
+        if (other.gameObject.tag == "Traffic")
+        {
+            // Objects tagged Traffic need an AudioSource.
+            other.gameObject.GetComponent<AudioSource>().PlayOneShot(HornSound);
+        }
+
+        if (other.gameObject.tag == "CivilianWoman")
+        {
+            // Each civilian type reuses one ragdoll, which is moved to the hit spot and then
+            // hidden after 5 seconds.
+            WomenCivilianRagDoll.transform.position = other.gameObject.transform.position;
+            Destroy(other.gameObject);
+            WomenCivilianRagDoll.SetActive(true);
+            // temp holds only the latest ragdoll, and the delayed calls act on whatever temp holds
+            // when they fire.
+            temp = WomenCivilianRagDoll;
+            // Only the woman ragdoll has its BoxCollider turned off, after 1 second. Invoke delays
+            // follow scaled time, so they stall while paused.
+            Invoke("DisableCOlliders", 1);
+
+            Invoke("DisableRag", 5);
+
+        }
+
+        if (other.gameObject.tag == "CivilianFather")
+        {
+            FatherCivilianRagDoll.transform.position = other.gameObject.transform.position;
+            Destroy(other.gameObject);
+            FatherCivilianRagDoll.SetActive(true);
+            temp = FatherCivilianRagDoll;
+            Invoke("DisableRag", 5);
+        }
+
+        if (other.gameObject.tag == "CivilianSalesman")
+        {
+            SalesManRagDoll.transform.position = other.gameObject.transform.position;
+            Destroy(other.gameObject);
+            SalesManRagDoll.SetActive(true);
+            temp = SalesManRagDoll;
+            Invoke("DisableRag", 5);
+        }
+    }
+
+    //disabling the ragdoll colliders
+    void DisableCOlliders()
+    {
+        temp.GetComponent<BoxCollider>().enabled = false;
+        
+
+    }
+    //disabling the ragdoll object
+    void DisableRag()
+    {
+        temp.SetActive(false);
+
+    }
+
+    //Changing the controls from steering to buttons
+    public void ChangeControls()
+    {
+        // The flag ensures only one branch runs; otherwise the second check would undo the first.
+        IsControllChanged = false;
+
+        if (gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl == true && IsControllChanged == false)
+        {
+            // The image shows the sprite of the mode being switched away from.
+            ControlImage.overrideSprite = SteeringWheel;
+            gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl = false;
+            IsControllChanged = true;
+        }
+        if (gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl == false && IsControllChanged == false)
+        {
+            ControlImage.overrideSprite = ButtonsTexture;
+            gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl = true;
+            IsControllChanged = true;
+        }
+    }
+}
