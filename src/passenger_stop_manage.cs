@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class passenger_stop_manage : MonoBehaviour
+{
+    #region Instance
+    public static passenger_stop_manage Instace;
+
+    #endregion
+
+    public GameObject levelFailedGUI;
+
+    private void Awake()
+    {
+        Instace = this;
+    }
+}
