@@ -34,6 +34,7 @@ namespace UnityEngine
             {
                 Call(behaviour, "Update", null);
             }
+            // The small margin lets a delay that is a whole number of float frame times fall due on its last frame.
             foreach (var invoke in Invokes.Where(i => i.due <= clock + 1e-4).ToList())
             {
                 Invokes.Remove(invoke);
@@ -56,7 +57,7 @@ namespace UnityEngine
             Invokes.Add((owner, method, clock + time));
         }
 
-        internal static void Start(MonoBehaviour owner, IEnumerator routine)
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Routines.Add((owner, routine));
             Step((owner, routine));
@@ -224,7 +225,7 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine)
         {
-            Engine.Start(this, routine);
+            Engine.StartCoroutine(this, routine);
         }
     }
 
