@@ -11,7 +11,8 @@ public class KillCivilians : MonoBehaviour
     public GameObject SalesManRagDoll;
 
     RCCCarControllerV2 CarController;
-    GameObject temp; //to store temporary ragdoll gameobject
+    //ragdolls waiting to be hidden, oldest first, as their delayed calls fire in that order
+    System.Collections.Generic.Queue<GameObject> temp = new System.Collections.Generic.Queue<GameObject>();
 
     //Control changing sprites
     public Sprite SteeringWheel;
@@ -61,9 +62,8 @@ public class KillCivilians : MonoBehaviour
             WomenCivilianRagDoll.transform.position = other.gameObject.transform.position;
             Destroy(other.gameObject);
             WomenCivilianRagDoll.SetActive(true);
-            // temp holds only the latest ragdoll, and the delayed calls act on whatever temp holds
-            // when they fire.
-            temp = WomenCivilianRagDoll;
+            // Each delayed hide takes the oldest ragdoll in temp, the one shown 5 seconds before.
+            temp.Enqueue(WomenCivilianRagDoll);
             // Only the woman ragdoll has its BoxCollider turned off, after 1 second. Invoke delays
             // follow scaled time, so they stall while paused.
             Invoke("DisableCOlliders", 1);
@@ -77,7 +77,7 @@ public class KillCivilians : MonoBehaviour
             FatherCivilianRagDoll.transform.position = other.gameObject.transform.position;
             Destroy(other.gameObject);
             FatherCivilianRagDoll.SetActive(true);
-            temp = FatherCivilianRagDoll;
+            temp.Enqueue(FatherCivilianRagDoll);
             Invoke("DisableRag", 5);
         }
 
@@ -86,7 +86,7 @@ public class KillCivilians : MonoBehaviour
             SalesManRagDoll.transform.position = other.gameObject.transform.position;
             Destroy(other.gameObject);
             SalesManRagDoll.SetActive(true);
-            temp = SalesManRagDoll;
+            temp.Enqueue(SalesManRagDoll);
             Invoke("DisableRag", 5);
         }
     }
@@ -94,14 +94,14 @@ public class KillCivilians : MonoBehaviour
     //disabling the ragdoll colliders
     void DisableCOlliders()
     {
-        temp.GetComponent<BoxCollider>().enabled = false;
+        WomenCivilianRagDoll.GetComponent<BoxCollider>().enabled = false;
         
 
     }
     //disabling the ragdoll object
     void DisableRag()
     {
-        temp.SetActive(false);
+        temp.Dequeue().SetActive(false);
 
     }
 

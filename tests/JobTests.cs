@@ -158,10 +158,14 @@ public class JobTests
         GameObject ragdoll = GameObject.Find("WomanRagdoll");
         Assert.Equal(spot, ragdoll.transform.position);
         Assert.Null(GameObject.Find("Woman"));
-        Show("press GameController Resume", "wait 1");
+        // A second civilian hit within the five seconds leaves the woman's delayed calls on her ragdoll.
+        Show("press GameController Resume", "wait 0.5", "hit Father", "press GameController Resume", "wait 0.5");
         Assert.False(ragdoll.GetComponent<BoxCollider>().enabled);
         Assert.Contains("WomanRagdoll", Show());
-        Assert.DoesNotContain("WomanRagdoll", Show("wait 4"));
+        string later = Show("wait 4");
+        Assert.DoesNotContain("WomanRagdoll", later);
+        Assert.Contains("FatherRagdoll", later);
+        Assert.DoesNotContain("FatherRagdoll", Show("wait 0.5"));
         Show("hit Traffic");
         Assert.Contains("sound: Horn", printed.ToString());
     }
