@@ -41,7 +41,7 @@ public class KillCivilians : MonoBehaviour
             AudioListener.pause = true;
             Time.timeScale = 0;
             // The fail panel used here belongs to passenger_stop_manage, not to GameController.
-            passenger_stop_manage.Instace.levelFailedGUI.SetActive(true);
+            passenger_stop_manage.Instance.levelFailedGUI.SetActive(true);
 
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class passenger_stop_manage : MonoBehaviour
 {
     #region Instance
-    public static passenger_stop_manage Instace;
+    public static passenger_stop_manage Instance;
 
     #endregion
 
@@ -11,6 +11,6 @@ public class passenger_stop_manage : MonoBehaviour
 
     private void Awake()
     {
-        Instace = this;
+        Instance = this;
     }
 }
