@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -12,7 +13,7 @@ public class KillCivilians : MonoBehaviour
 
     RCCCarControllerV2 CarController;
     //ragdolls waiting to be hidden, oldest first, as their delayed calls fire in that order
-    System.Collections.Generic.Queue<GameObject> temp = new System.Collections.Generic.Queue<GameObject>();
+    Queue<GameObject> ShownRagdolls = new Queue<GameObject>();
 
     //Control changing sprites
     public Sprite SteeringWheel;
@@ -21,7 +22,7 @@ public class KillCivilians : MonoBehaviour
     public Image ControlImage;
 
     //Assuring that the control method is changed
-    private bool IsControllChanged;
+    private bool IsControlChanged;
 
     private void Start()
     {
@@ -62,11 +63,11 @@ public class KillCivilians : MonoBehaviour
             WomenCivilianRagDoll.transform.position = other.gameObject.transform.position;
             Destroy(other.gameObject);
             WomenCivilianRagDoll.SetActive(true);
-            // Each delayed hide takes the oldest ragdoll in temp, the one shown 5 seconds before.
-            temp.Enqueue(WomenCivilianRagDoll);
+            // Each delayed hide takes the oldest shown ragdoll, the one shown 5 seconds before.
+            ShownRagdolls.Enqueue(WomenCivilianRagDoll);
             // Only the woman ragdoll has its BoxCollider turned off, after 1 second. Invoke delays
             // follow scaled time, so they stall while paused.
-            Invoke("DisableCOlliders", 1);
+            Invoke("DisableColliders", 1);
 
             Invoke("DisableRag", 5);
 
@@ -77,7 +78,7 @@ public class KillCivilians : MonoBehaviour
             FatherCivilianRagDoll.transform.position = other.gameObject.transform.position;
             Destroy(other.gameObject);
             FatherCivilianRagDoll.SetActive(true);
-            temp.Enqueue(FatherCivilianRagDoll);
+            ShownRagdolls.Enqueue(FatherCivilianRagDoll);
             Invoke("DisableRag", 5);
         }
 
@@ -86,13 +87,13 @@ public class KillCivilians : MonoBehaviour
             SalesManRagDoll.transform.position = other.gameObject.transform.position;
             Destroy(other.gameObject);
             SalesManRagDoll.SetActive(true);
-            temp.Enqueue(SalesManRagDoll);
+            ShownRagdolls.Enqueue(SalesManRagDoll);
             Invoke("DisableRag", 5);
         }
     }
 
     //disabling the ragdoll colliders
-    void DisableCOlliders()
+    void DisableColliders()
     {
         WomenCivilianRagDoll.GetComponent<BoxCollider>().enabled = false;
         
@@ -101,7 +102,7 @@ public class KillCivilians : MonoBehaviour
     //disabling the ragdoll object
     void DisableRag()
     {
-        temp.Dequeue().SetActive(false);
+        ShownRagdolls.Dequeue().SetActive(false);
 
     }
 
@@ -109,20 +110,20 @@ public class KillCivilians : MonoBehaviour
     public void ChangeControls()
     {
         // The flag ensures only one branch runs; otherwise the second check would undo the first.
-        IsControllChanged = false;
+        IsControlChanged = false;
 
-        if (gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl == true && IsControllChanged == false)
+        if (gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl == true && IsControlChanged == false)
         {
             // The image shows the sprite of the mode being switched away from.
             ControlImage.overrideSprite = SteeringWheel;
             gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl = false;
-            IsControllChanged = true;
+            IsControlChanged = true;
         }
-        if (gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl == false && IsControllChanged == false)
+        if (gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl == false && IsControlChanged == false)
         {
             ControlImage.overrideSprite = ButtonsTexture;
             gameObject.GetComponent<RCCCarControllerV2>().steeringWheelControl = true;
-            IsControllChanged = true;
+            IsControlChanged = true;
         }
     }
 }
